@@ -1,12 +1,11 @@
 using System;
 using System.Windows.Media;
 using Common.Core.Interfaces;
-using Common.Infrastructure;
+using Common.Infrastructure.ApplicationEnvironment;
 using Common.Infrastructure.Mediators;
 using Common.Localizer.Helpers;
 using Common.MVVM;
 using Common.Plugin;
-using Luminar.Core.Extensions.Containers;
 using Luminar.Core.Interfaces;
 using Luminar.DAM.Core.Interfaces;
 using Luminar.DAM.Core.Mediators;
@@ -16,7 +15,6 @@ using Luminar.DAM.MainContent.Views;
 using Luminar.DAM.TopToolBar.ViewModels;
 using Luminar.FiltersPanel.ViewModels;
 using Luminar.MainContent.Enums;
-using Luminar.RightPanel.Interfaces;
 using Unity;
 using DAMContainer = Luminar.DAM.Core.Containers.DAMContainer;
 using RightPanelNavigationModel = Luminar.DAM.MainContent.Models.RightPanelNavigationModel;
@@ -240,7 +238,7 @@ namespace Luminar.DAM.MainContent.ViewModels
 		private void Init(IImageReaderWrapper imageReader, IImageLoader imageLoader, DAMContainer container, bool isFirstLaunch)
 		{
 			_container = container;
-			ICropSelector selector = ApplicationEnvironment.IOContainer.Instance.Resolve<ICropSelector>();
+			ICropSelector selector = IOContainer.Instance.Resolve<ICropSelector>();
 			_model = new MainContentModel(_container, selector);
 			// Handlers are attached before the initial colour is read, so a change during
 			// construction is not lost.
@@ -250,6 +248,7 @@ namespace Luminar.DAM.MainContent.ViewModels
 			_model.LeftPanelVisibilityChanged += OnLeftPanelVisibilityChanged;
 			_model.FiltersPanelVisibilityChanged += OnFiltersPanelVisibilityChanged;
 			_model.ImageAttributesPanelVisibilityChanged += OnImageAttributesPanelVisibilityChanged;
+			_model.ToolBarShowChanged += OnToolBarShowChanged;
 			_model.ImageLoadStateChanged += OnImageLoadStateChanged;
 			_model.ImageProcessingOperationFailed += OnImageProcessingOperationFailed;
 			// History failures share the processing handler, so they also offer undo and
@@ -355,7 +354,7 @@ namespace Luminar.DAM.MainContent.ViewModels
 		/// </summary>
 		private void MoveImageToTrash(IDAMImageModel model)
 		{
-			ICommandMediator<IDAMCommandMediatorContainer> mediator = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
+			IDAMCommandMediatorContainer mediator = CommandMediatorContainer.Instance.GetMediator<IDAMCommandMediatorContainer>();
 			mediator.AttributesCommands.MoveToTrash.Execute();
 		}
 
