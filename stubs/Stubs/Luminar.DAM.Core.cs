@@ -307,7 +307,7 @@ namespace Luminar.DAM.Core.Containers
 
     public class LoadManager
     {
-        public const string DocumentExtension = ".dam";
+        private const string DocumentExtension = ".dam";
 
         public IEnumerable<string> GetLoadingFilesDocument(string[] paths)
         {
