@@ -134,8 +134,8 @@ namespace Luminar.DAM.MainContent.Models
         private async Task TryAddOpenedImages(string[] args)
         {
             var imageFiles = GetImagePathsFromArguments(args);
-            var images = GetDocumentPathsFromArguments(args);
-            await _openImageModel.OpenImagesAsync(imageFiles, images).ConfigureAwait(false);
+            var documents = GetDocumentPathsFromArguments(args);
+            await _openImageModel.OpenImagesAsync(imageFiles, documents).ConfigureAwait(false);
             _openImageModel.NavigateToDevelop();
         }
 
