@@ -496,13 +496,7 @@ namespace Luminar.DAM.MainContent.Models
 
         private List<FileInfo> GetDocumentPathsFromArguments(string[] args)
         {
-        	IEnumerable<FileInfo> infos =
-                _container.LoadManager.GetLoadingFilesDocument(args).Select(x =>
-                {
-                    FileInfo info = new FileInfo(x);
-
-                    return info;
-                });
+            IEnumerable<FileInfo> infos = _container.LoadManager.GetLoadingFilesDocument(args).Select(x => new FileInfo(x));
             return _container.BlackListManager.GetFilteredDocumentPaths(infos);
         }
 
