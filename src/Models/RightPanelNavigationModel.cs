@@ -101,7 +101,7 @@ namespace Luminar.DAM.MainContent.Models
         {
             // Requesting Develop while in the catalog gallery first executes the Open command,
             // then switches the panel.
-            if (IsInGallery() && rightPanelMode == NavigationToViewRightPanelEnum.Develop)
+            if (IsInCatalogGallery() && rightPanelMode == NavigationToViewRightPanelEnum.Develop)
             {
                 _mediatorContainer.FilesCommands.Open.Execute();
             }
@@ -113,7 +113,7 @@ namespace Luminar.DAM.MainContent.Models
             var navigationRightPanelEnum = SettingsProvider.DAMSettings.SelectedRightPanelView;
             // A stored Develop panel becomes Inspector in the gallery, so restoring it does not
             // run the Open command.
-            if (IsInGallery() && navigationRightPanelEnum == NavigationToViewRightPanelEnum.Develop)
+            if (IsInCatalogGallery() && navigationRightPanelEnum == NavigationToViewRightPanelEnum.Develop)
             {
                 navigationRightPanelEnum = NavigationToViewRightPanelEnum.Inspector;
             }
@@ -151,7 +151,7 @@ namespace Luminar.DAM.MainContent.Models
             return NavigationFactory.Instance.GetRightPanelView(rightPanelMode);
         }
 
-        private static bool IsInGallery()
+        private static bool IsInCatalogGallery()
         {
             return NavigationManager.Instance.IsCurrentModule(NavigationToViewEnum.CatalogGallery);
         }
