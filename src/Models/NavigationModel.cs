@@ -437,10 +437,10 @@ namespace Luminar.DAM.MainContent.Models
             switch (currentView?.DataContext)
             {
                 case INavigateAwareAsync navigateAwareAsync:
-                    navigateAwareAsync?.OnNavigateToAsync(currentDocument);
+                    navigateAwareAsync.OnNavigateToAsync(currentDocument);
                     break;
                 case INavigateAware navigateAware:
-                    navigateAware?.OnNavigateTo(currentDocument);
+                    navigateAware.OnNavigateTo(currentDocument);
                     break;
                 // Every view reaching this point must have a DataContext implementing
                 // INavigateAware or INavigateAwareAsync. Otherwise this throws before the current
