@@ -111,7 +111,7 @@ namespace Luminar.DAM.MainContent.Models
         public void SetSettingsView()
         {
             var navigationRightPanelEnum = SettingsProvider.DAMSettings.SelectedRightPanelView;
-            // A stored Develop panel becomes Inspector in the gallery, so restoring it does not
+            // A stored Develop panel becomes Inspector in the catalog gallery, so restoring it does not
             // run the Open command.
             if (IsInCatalogGallery() && navigationRightPanelEnum == NavigationToViewRightPanelEnum.Develop)
             {
